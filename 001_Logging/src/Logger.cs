@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Security.Principal;
-using Ini;
+using DaldeRex;
 using Microsoft.Win32;
 using System.Diagnostics;
 

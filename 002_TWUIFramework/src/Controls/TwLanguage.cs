@@ -1,0 +1,13 @@
+namespace TWUIFramework.Controls
+{
+    public static class TwLanguage
+    {
+        /// <summary>
+        /// Product whose registry key holds the chosen language.
+        /// </summary>
+        public enum RegistryLanguageProductId
+        {
+            TSScanScanner
+        }
+    }
+}

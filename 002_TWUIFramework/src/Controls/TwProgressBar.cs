@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace TWUIFramework.Controls
+{
+    public class TwProgressBar : ProgressBar
+    {
+    }
+}
