@@ -215,17 +215,18 @@ namespace Logging
         {
             try
             {
-                RegistryKey RegKey = Registry.CurrentUser.OpenSubKey(@"Software\QuaroRio\TSScan", false);
+                RegistryKey RegKey = Registry.CurrentUser.OpenSubKey(@"Software\QuaroRio\TSScan", true);
                 if (RegKey != null)
                 {
-                    // A missing value makes GetValue return null, and ToString throws, so the
-                    // catch returns false and the default below is not written.
-                    if (RegKey.GetValue("LoggingEnabled").ToString().Equals("True", StringComparison.CurrentCultureIgnoreCase))
+                    // The key is opened writable: a missing value is null, logging stays off and
+                    // the default below is written.
+                    object LoggingEnabled = RegKey.GetValue("LoggingEnabled");
+                    if (LoggingEnabled != null && LoggingEnabled.ToString().Equals("True", StringComparison.CurrentCultureIgnoreCase))
                     {
                         RegKey.Close();
                         return true;
                     }
-                    if (RegKey.GetValue("LoggingEnabled") == null)
+                    if (LoggingEnabled == null)
                     {
                         RegKey.SetValue("LoggingEnabled", "False");
                     }
@@ -267,9 +268,7 @@ namespace Logging
                     // padded with two spaces.
                     string LogLevelStr = string.Format("{0,-8}", "[" + LogLevelToString(LogLevel) + "]");
                     string AppPIDStr = string.Format("{0,-8}", "[" + GetAppPID() + "]");
-                    // "hh" is the 12-hour clock with no AM/PM marker, so morning and afternoon
-                    // times look the same.
-                    sw.WriteLine(dateTime.ToString("dd/MM/yyyy hh:mm:ss") + " " + AppPIDStr + LogLevelStr + "-> " + message);
+                    sw.WriteLine(dateTime.ToString("dd/MM/yyyy HH:mm:ss") + " " + AppPIDStr + LogLevelStr + "-> " + message);
                     sw.Flush();
                     sw.Close();
                 }

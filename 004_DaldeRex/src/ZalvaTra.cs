@@ -577,7 +577,7 @@ namespace DaldeRex
                 // Pads the level and the process id to 8 characters so the columns line up.
                 string _logLevel = string.Format("{0,-8}","["+LogLevelToString(logLevel)+"]");
                 String processID = string.Format("{0,-8}","["+Process.GetCurrentProcess().Id+"]");
-                String formattedMessage = timeStamp.ToString("dd/MM/yyyy hh:mm:ss.ffff") + " " + processID + _logLevel + "[" + module + "] -> " + message + GetThreadInfo();
+                String formattedMessage = timeStamp.ToString("dd/MM/yyyy HH:mm:ss.ffff") + " " + processID + _logLevel + "[" + module + "] -> " + message + GetThreadInfo();
 
                 if (_Settings.IsDebug == false && !isDebug)
                 {
