@@ -80,9 +80,9 @@ namespace TwainNativeBridge
 						int num = text2.IndexOf("#ID#");
 						string text3 = text2.Substring(0, num);
 						string value = text2.Substring(num + 4);
-						// Dictionary.Add throws on a repeated name, and an entry without "#ID#"
-						// makes Substring throw.
-						result.Add(text3, value);
+						// A repeated name keeps one entry, with the last pid; an entry without
+						// "#ID#" makes Substring throw.
+						result[text3] = value;
 					}
 				}
 			}
