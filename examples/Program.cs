@@ -28,8 +28,8 @@ namespace Examples
                 case "inifile": IniFile(rest); break;
                 case "logging": Logging(rest); break;
                 case "zalvatra": ZalvaTraLog(rest); break;
-                case "image": Image(rest); break;
-                case "typeresolver": Type(rest); break;
+                case "image": ImageSizes(rest); break;
+                case "typeresolver": TypeName(rest); break;
                 case "scanner": Scanner(rest); break;
                 case "selectsource": SelectSource(rest); break;
                 case "progress": Progress(); break;
@@ -75,9 +75,9 @@ namespace Examples
         }
 
         // image <image file>
-        private static void Image(string[] args)
+        private static void ImageSizes(string[] args)
         {
-            using (Image image = System.Drawing.Image.FromFile(args[0]))
+            using (Image image = Image.FromFile(args[0]))
             using (Image thumbnail = image.GetThumbnailImage(image.Width / 4 + 1, image.Height / 4 + 1, null, IntPtr.Zero))
             {
                 var fromImage = new TwImage(image, thumbnail, args[0], 0);
@@ -89,10 +89,10 @@ namespace Examples
         }
 
         // typeresolver <token, hex>
-        private static void Type(string[] args)
+        private static void TypeName(string[] args)
         {
             RuntimeTypeHandle handle = TypeResolver.GetTypeHandleFromToken(Convert.ToInt32(args[0], 16));
-            Console.WriteLine(System.Type.GetTypeFromHandle(handle).FullName);
+            Console.WriteLine(Type.GetTypeFromHandle(handle).FullName);
         }
 
         // scanner [Field=value ...]
