@@ -95,20 +95,24 @@ static void each_holder(void (*found)(int, const char *))
 		closedir(dir);
 }
 
-static size_t list_length;
-
-static void append(const char *text)
+/* Copies the ASCII text into dst as UTF-16, at most cap - 1 characters and a terminator; returns
+ * how many it copied. */
+static size_t widen(char16_t *dst, size_t cap, const char *text)
 {
-	for (; *text && list_length < sizeof process_list / sizeof *process_list - 1; text++)
-		process_list[list_length++] = (unsigned char)*text;
-	process_list[list_length] = 0;
+	size_t i = 0;
+	for (; text[i] && i < cap - 1; i++)
+		dst[i] = (unsigned char)text[i];
+	dst[i] = 0;
+	return i;
 }
+
+static size_t list_length;
 
 static void add_to_list(int pid, const char *name)
 {
 	char entry[300];
 	snprintf(entry, sizeof entry, "%s#ID#%d;", name, pid);
-	append(entry);
+	list_length += widen(process_list + list_length, sizeof process_list / sizeof *process_list - list_length, entry);
 }
 
 /* UTF-16 text "name#ID#pid;" for each other process that holds the library. */
@@ -125,10 +129,7 @@ static void (*notify)(const char16_t *name);
 static void end_process(int pid, const char *name)
 {
 	char16_t wide[256];
-	size_t i = 0;
-	for (; name[i] && i < 255; i++)
-		wide[i] = (unsigned char)name[i];
-	wide[i] = 0;
+	widen(wide, sizeof wide / sizeof *wide, name);
 	notify(wide);
 	kill(pid, SIGTERM);
 }

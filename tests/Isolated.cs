@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security.Principal;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,6 +12,11 @@ namespace Tests
     /// </summary>
     internal static class Isolated
     {
+        /// <summary>
+        /// The user part of the loggers' file names.
+        /// </summary>
+        internal static readonly string User = WindowsIdentity.GetCurrent().Name.Replace('\\', '.');
+
         internal static object Run(CrossAppDomainDelegate action, object argument = null)
         {
             AppDomain domain = AppDomain.CreateDomain("Isolated", null, AppDomain.CurrentDomain.SetupInformation);

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Security.Principal;
 using Logging;
 using Microsoft.Win32;
 using Xunit;
@@ -28,7 +27,7 @@ namespace Tests
 
         private string LogFile(int index)
         {
-            return Path.Combine(ClientFolder, "logs", WindowsIdentity.GetCurrent().Name.Replace('\\', '.') + "-" + index + ".log");
+            return Path.Combine(ClientFolder, "logs", Isolated.User + "-" + index + ".log");
         }
 
         private static void SetLoggingEnabled(string value)

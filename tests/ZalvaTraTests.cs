@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Security.Principal;
 using DaldeRex;
 using Microsoft.Win32;
 using Xunit;
@@ -16,8 +15,6 @@ namespace Tests
     public class ZalvaTraTests
     {
         private const string SettingsKey = @"Software\Tests\ZalvaTra";
-
-        private static readonly string User = WindowsIdentity.GetCurrent().Name.Replace('\\', '.');
 
         private static string WriteSettings(params string[] lines)
         {
@@ -71,11 +68,11 @@ namespace Tests
 
             Isolated.Run(WriteAndDebug);
 
-            string line = File.ReadAllLines(Path.Combine(folder, User + "-0.dbg.log")).Single();
+            string line = File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.dbg.log")).Single();
             Assert.Matches(@"^\d\d/\d\d/\d{4} \d\d:\d\d:\d\d\.\d{4} \[" + Process.GetCurrentProcess().Id + @"\] *\[INFO\]  \[\] -> plain entry$", line);
             DateTime stamp = DateTime.ParseExact(line.Substring(0, 24), "dd/MM/yyyy HH:mm:ss.ffff", CultureInfo.InvariantCulture);
             Assert.InRange(stamp, DateTime.Now.AddMinutes(-1), DateTime.Now);
-            string encrypted = File.ReadAllLines(Path.Combine(folder, User + "-0.log")).Single();
+            string encrypted = File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.log")).Single();
             Assert.Equal(640, Convert.FromBase64String(encrypted).Length);
         }
 
@@ -95,7 +92,7 @@ namespace Tests
                 File.Delete(beside);
             }
 
-            Assert.True(File.Exists(Path.Combine(besideFolder, User + "-0.dbg.log")));
+            Assert.True(File.Exists(Path.Combine(besideFolder, Isolated.User + "-0.dbg.log")));
             Assert.Empty(Directory.GetFiles(registryFolder, "*.log"));
         }
 
@@ -106,7 +103,7 @@ namespace Tests
 
             Isolated.Run(WriteSystemInfoInDebug);
 
-            string[] lines = File.ReadAllLines(Path.Combine(folder, User + "-0.dbg.log"));
+            string[] lines = File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.dbg.log"));
             Assert.Equal(ZalvaTra.GetSystemInfo().Count + 2, lines.Length);
             Assert.EndsWith("-> Helper.WriteSystemInfo start", lines.First());
             Assert.Contains(lines, line => line.Contains("-> OSVersion="));
@@ -120,20 +117,20 @@ namespace Tests
 
             Isolated.Run(WriteToModules);
 
-            Assert.EndsWith("[scan] -> kept", File.ReadAllLines(Path.Combine(folder, User + "-0.dbg.log")).Single());
+            Assert.EndsWith("[scan] -> kept", File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.dbg.log")).Single());
         }
 
         [Fact]
         public void FullFileRotatesOrIsEmptiedInSingleFileMode()
         {
             string rotating = WriteSettings("MaxFileNumber=2", "MaxFileSize=1");
-            File.WriteAllText(Path.Combine(rotating, User + "-0.dbg.log"), new string('x', 1024 * 1024));
+            File.WriteAllText(Path.Combine(rotating, Isolated.User + "-0.dbg.log"), new string('x', 1024 * 1024));
             Isolated.Run(DebugEntry);
             string single = WriteSettings("MaxFileNumber=1", "MaxFileSize=1", "FileName=scanner");
             File.WriteAllText(Path.Combine(single, "scanner.dbg.log"), new string('x', 1024 * 1024));
             Isolated.Run(DebugEntry);
 
-            Assert.EndsWith("-> entry", File.ReadAllLines(Path.Combine(rotating, User + "-1.dbg.log")).Single());
+            Assert.EndsWith("-> entry", File.ReadAllLines(Path.Combine(rotating, Isolated.User + "-1.dbg.log")).Single());
             Assert.EndsWith("-> entry", File.ReadAllLines(Path.Combine(single, "scanner.dbg.log")).Single());
         }
 
@@ -148,7 +145,7 @@ namespace Tests
 
             object maxFileSize = Isolated.Run(DebugEntry);
 
-            Assert.True(File.Exists(Path.Combine(expanded, User + "-0.dbg.log")));
+            Assert.True(File.Exists(Path.Combine(expanded, Isolated.User + "-0.dbg.log")));
             Assert.Equal(666, maxFileSize);
         }
     }
