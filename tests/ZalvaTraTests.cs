@@ -52,6 +52,21 @@ namespace Tests
             ZalvaTra.Instance.WriteSystemInfo(LogLevel.INFO);
         }
 
+        private static void WriteLongEntry()
+        {
+            UseRegistrySettings();
+            ZalvaTra.Instance.Write(new string('x', 700));
+        }
+
+        private static void WriteWithEmptyModuleLists()
+        {
+            UseRegistrySettings();
+            ZalvaTra.Instance.Settings.IncludedModules = "";
+            ZalvaTra.Instance.Settings.ExcludedModules = "";
+            ZalvaTra.Instance.Debug("default module");
+            ZalvaTra.Instance.Write("named module", "scan", LogLevel.INFO, true);
+        }
+
         private static void WriteToModules()
         {
             UseRegistrySettings();
@@ -74,6 +89,29 @@ namespace Tests
             Assert.InRange(stamp, DateTime.Now.AddMinutes(-1), DateTime.Now);
             string encrypted = File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.log")).Single();
             Assert.Equal(640, Convert.FromBase64String(encrypted).Length);
+        }
+
+        [Fact]
+        public void EntryLongerThanTheKeyIsEncryptedInPieces()
+        {
+            string folder = WriteSettings();
+
+            Isolated.Run(WriteLongEntry);
+
+            string[] lines = File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.log"));
+            Assert.Equal(2, lines.Length);
+            Assert.All(lines, line => Assert.Equal(640, Convert.FromBase64String(line).Length));
+        }
+
+        [Fact]
+        public void ValueThatDoesNotParseKeepsItsDefaultAndTheRestIsRead()
+        {
+            string folder = WriteSettings("MaxFileSize=5MB");
+
+            object maxFileSize = Isolated.Run(DebugEntry);
+
+            Assert.True(File.Exists(Path.Combine(folder, Isolated.User + "-0.dbg.log")));
+            Assert.Equal(5, maxFileSize);
         }
 
         [Fact]
@@ -118,6 +156,18 @@ namespace Tests
             Isolated.Run(WriteToModules);
 
             Assert.EndsWith("[scan] -> kept", File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.dbg.log")).Single());
+        }
+
+        [Fact]
+        public void EmptyModuleListsFilterNothing()
+        {
+            string folder = WriteSettings();
+
+            Isolated.Run(WriteWithEmptyModuleLists);
+
+            string[] lines = File.ReadAllLines(Path.Combine(folder, Isolated.User + "-0.dbg.log"));
+            Assert.EndsWith("[] -> default module", lines[0]);
+            Assert.EndsWith("[scan] -> named module", lines[1]);
         }
 
         [Fact]

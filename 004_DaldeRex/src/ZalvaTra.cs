@@ -6,6 +6,7 @@ using System.Threading;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Microsoft.Win32;
 using System.Security.Principal;
@@ -60,11 +61,13 @@ namespace DaldeRex
         {
             get
             {
-                // The lazy creation is not locked, so two threads hitting this first at the same
-                // time can each build an instance.
-                if (_instance == null)
+                // Locked, so two threads hitting this first at the same time build one instance.
+                lock (logWriteLock)
                 {
-                    _instance = new ZalvaTra();
+                    if (_instance == null)
+                    {
+                        _instance = new ZalvaTra();
+                    }
                 }
                 return _instance;
             }
@@ -291,17 +294,16 @@ namespace DaldeRex
                     _Settings.ExcludedModules = settingsIniFile.IniReadValue("Log", "ExcludedModules",_Settings.ExcludedModules);
                     _Settings.LogFileName = settingsIniFile.IniReadValue("Log", "FileName", _Settings.LogFileName);
                     _Settings.LogFolder = settingsIniFile.IniReadValue("Log", "Folder", _Settings.LogFolder);
-                    // A non-numeric value throws, and the catch below then also skips the key
-                    // validity check. Settings read before the bad key keep their new values.
-                    _Settings.MaxFileNumber = int.Parse(settingsIniFile.IniReadValue("Log", "MaxFileNumber", _Settings.MaxFileNumber.ToString()));
-                    _Settings.MaxFileSize = int.Parse(settingsIniFile.IniReadValue("Log", "MaxFileSize", _Settings.MaxFileSize.ToString()));
-                    _Settings.ShowThreadInfo = bool.Parse(settingsIniFile.IniReadValue("Log", "ShowThreadInfo", _Settings.ShowThreadInfo.ToString()));
-                    _Settings.ShowInConsoleProp = bool.Parse(settingsIniFile.IniReadValue("Log", "ShowInConsole", _Settings.ShowInConsoleProp.ToString()));
+                    // A value that does not parse keeps the current one, and the keys after it are still read.
+                    _Settings.MaxFileNumber = int.TryParse(settingsIniFile.IniReadValue("Log", "MaxFileNumber", _Settings.MaxFileNumber.ToString()), out int maxFileNumber) ? maxFileNumber : _Settings.MaxFileNumber;
+                    _Settings.MaxFileSize = int.TryParse(settingsIniFile.IniReadValue("Log", "MaxFileSize", _Settings.MaxFileSize.ToString()), out int maxFileSize) ? maxFileSize : _Settings.MaxFileSize;
+                    _Settings.ShowThreadInfo = bool.TryParse(settingsIniFile.IniReadValue("Log", "ShowThreadInfo", _Settings.ShowThreadInfo.ToString()), out bool showThreadInfo) ? showThreadInfo : _Settings.ShowThreadInfo;
+                    _Settings.ShowInConsoleProp = bool.TryParse(settingsIniFile.IniReadValue("Log", "ShowInConsole", _Settings.ShowInConsoleProp.ToString()), out bool showInConsole) ? showInConsole : _Settings.ShowInConsoleProp;
                     _Settings.LogLevel = LogLevelFromString(settingsIniFile.IniReadValue("Log", "Level", LogLevelToString(_Settings.LogLevel)));
                     _Settings.PrivateKeyLocationProp = settingsIniFile.IniReadValue("Log", "PrivateKeyLocation", _Settings.PrivateKeyLocationProp);
                     // Unlike the other keys, this ignores the current value and defaults to False
-                    // on every reload.
-                    _Settings.IsLoggingEnabled = bool.Parse(settingsIniFile.IniReadValue("Log", "Enabled", "False"));
+                    // on every reload, as does a value that does not parse.
+                    _Settings.IsLoggingEnabled = bool.TryParse(settingsIniFile.IniReadValue("Log", "Enabled", "False"), out bool isLoggingEnabled) && isLoggingEnabled;
                     // Environment variables are expanded only after all keys are read, so the raw
                     // INI text is what gets stored first.
                     _Settings.LogFolder = CheckEnvironmentVaribales(_Settings.LogFolder);
@@ -458,15 +460,23 @@ namespace DaldeRex
             var bytesToEncrypt = System.Text.Encoding.UTF8.GetBytes(toEncrypt);
 
             // The key size given here is replaced by the imported public key. RSA with OAEP
-            // padding only fits short inputs, so a long formatted entry makes Encrypt throw and
-            // Write drops that entry.
+            // padding fits at most KeySize / 8 - 42 bytes, so a longer entry is encrypted in
+            // pieces cut between UTF-8 characters, one line each.
             using (var rsa = new RSACryptoServiceProvider(5120))
             {
                 try
                 {
                     rsa.FromXmlString(publicKeyXML.ToString());
-                    var encryptedData = rsa.Encrypt(bytesToEncrypt, true);
-                    var base64Encrypted = Convert.ToBase64String(encryptedData);
+                    var base64Lines = new List<string>();
+                    for (int start = 0, length; start < bytesToEncrypt.Length || base64Lines.Count == 0; start += length)
+                    {
+                        length = Math.Min(rsa.KeySize / 8 - 42, bytesToEncrypt.Length - start);
+                        while (start + length < bytesToEncrypt.Length && (bytesToEncrypt[start + length] & 0xC0) == 0x80)
+                            length--;
+                        var encryptedData = rsa.Encrypt(bytesToEncrypt.Skip(start).Take(length).ToArray(), true);
+                        base64Lines.Add(Convert.ToBase64String(encryptedData));
+                    }
+                    var base64Encrypted = string.Join(Environment.NewLine, base64Lines);
                     return base64Encrypted;
                 }
                 finally
@@ -686,13 +696,17 @@ namespace DaldeRex
             {
                 string aa = "";
                 // Builds the path one backslash segment at a time. For a UNC path the leading
-                // empty segments make "\" and "\\" probes first, and creation errors are
-                // swallowed.
+                // empty segments make "\" and "\\" probes first; a segment that cannot be
+                // created is skipped, so the ones after it are still made.
                 foreach (string s in path.Split(new Char[] { '\\' }))
                 {
                     aa += s + '\\';
-                    if (!Directory.Exists(aa))
-                        Directory.CreateDirectory(aa);
+                    try
+                    {
+                        if (!Directory.Exists(aa))
+                            Directory.CreateDirectory(aa);
+                    }
+                    catch (Exception) { }
                 }
             }
             catch (Exception) { }
@@ -827,7 +841,7 @@ namespace DaldeRex
         private bool IsModuleExcluded(string module)
         {
             bool ret = false;
-            if (_Settings != null && _Settings.ExcludedModules != null)
+            if (_Settings != null && !string.IsNullOrEmpty(_Settings.ExcludedModules))
             {
                 // Exact, case-insensitive match on comma-separated names; spaces after commas are
                 // kept, so "a, b" does not match "b".
@@ -847,7 +861,7 @@ namespace DaldeRex
         private bool IsModuleIncluded(string module)
         {
             bool ret = false;
-            if (_Settings != null && _Settings.IncludedModules != null)
+            if (_Settings != null && !string.IsNullOrEmpty(_Settings.IncludedModules))
             {
                 string[] includedModulesCollection = _Settings.IncludedModules.ToLower().Split(',');
                 foreach (string current in includedModulesCollection)
@@ -860,9 +874,7 @@ namespace DaldeRex
             }
             else if (_Settings != null)
             {
-                // An empty list still splits into one empty entry that matches only an empty
-                // module name. For a named module the branch above returns false, and only a null
-                // list reaches here.
+                // A null or empty list includes every module.
                 if (_Settings.IncludedModules == null || _Settings.IncludedModules.Equals(""))
                 {
                     return true;
