@@ -21,17 +21,19 @@ namespace RegistryAccess
             int num;
             try
             {
-                RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryPaths.dON8EsUoWY(settingId));
-                if (key == null)
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryPaths.dON8EsUoWY(settingId)))
                 {
-                    Logger.eO8YSpHYG4().MCmY8Gvmqk(StringTable.YhgIME8KwW(21294) + settingId, StringTable.YhgIME8KwW(21366), LogLevel.Info, false);
-                    return 0;
+                    if (key == null)
+                    {
+                        Logger.eO8YSpHYG4().MCmY8Gvmqk(StringTable.YhgIME8KwW(21294) + settingId, StringTable.YhgIME8KwW(21366), LogLevel.Info, false);
+                        return 0;
+                    }
+                    // The result is discarded; a call that lacks read-permission rights throws here
+                    // and falls into the catch.
+                    key.GetAccessControl();
+                    string name = RegistryPaths.mHb8CTQB8H(settingId);
+                    num = (int)key.GetValue(name);
                 }
-                // The result is discarded; a call that lacks read-permission rights throws here
-                // and falls into the catch.
-                key.GetAccessControl();
-                string name = RegistryPaths.mHb8CTQB8H(settingId);
-                num = (int)key.GetValue(name);
             }
             catch (Exception exception)
             {
@@ -51,15 +53,17 @@ namespace RegistryAccess
             string str2;
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryPaths.pxJ81Vs2Zm(settingId));
-                if (key == null)
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryPaths.pxJ81Vs2Zm(settingId)))
                 {
-                    Logger.eO8YSpHYG4().MCmY8Gvmqk(StringTable.YhgIME8KwW(21442) + settingId, StringTable.YhgIME8KwW(21366), LogLevel.Info, false);
-                    return "";
+                    if (key == null)
+                    {
+                        Logger.eO8YSpHYG4().MCmY8Gvmqk(StringTable.YhgIME8KwW(21442) + settingId, StringTable.YhgIME8KwW(21366), LogLevel.Info, false);
+                        return "";
+                    }
+                    key.GetAccessControl();
+                    string name = RegistryPaths.R6Z8dM1ZsJ(settingId);
+                    str2 = (string)key.GetValue(name);
                 }
-                key.GetAccessControl();
-                string name = RegistryPaths.R6Z8dM1ZsJ(settingId);
-                str2 = (string)key.GetValue(name);
             }
             catch (Exception exception)
             {
@@ -77,15 +81,17 @@ namespace RegistryAccess
         {
             try
             {
-                RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryPaths.dON8EsUoWY(settingId));
-                if (key == null)
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryPaths.dON8EsUoWY(settingId)))
                 {
-                    Logger.eO8YSpHYG4().MCmY8Gvmqk(StringTable.YhgIME8KwW(21294) + settingId, StringTable.YhgIME8KwW(21366), LogLevel.Info, false);
-                    return;
+                    if (key == null)
+                    {
+                        Logger.eO8YSpHYG4().MCmY8Gvmqk(StringTable.YhgIME8KwW(21294) + settingId, StringTable.YhgIME8KwW(21366), LogLevel.Info, false);
+                        return;
+                    }
+                    key.GetAccessControl();
+                    string name = RegistryPaths.mHb8CTQB8H(settingId);
+                    key.SetValue(name, value);
                 }
-                key.GetAccessControl();
-                string name = RegistryPaths.mHb8CTQB8H(settingId);
-                key.SetValue(name, value);
             }
             catch (Exception exception)
             {

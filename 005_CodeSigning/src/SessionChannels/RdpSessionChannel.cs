@@ -73,7 +73,7 @@ namespace SessionChannels
                     // The size of one entry in the unmanaged session array, used to step from one
                     // entry to the next.
                     int size = Marshal.SizeOf(Type.GetTypeFromHandle(TypeResolver.GetTypeHandleFromToken(0x200000b)));
-                    int current = (int) sessions;
+                    long current = (long) sessions;
                     int bytesReturned = 0;
                     if (result != 0)
                     {
@@ -88,8 +88,11 @@ namespace SessionChannels
                         // The query results are not checked, so a failed query leaves a zero
                         // pointer and the read throws. The catch below then turns that into false.
                         int buildNumber = Marshal.ReadInt32(buildNumberPtr);
-                        int productId = Marshal.ReadInt32(productIdPtr);
+                        int productId = Marshal.ReadInt16(productIdPtr);
                         string clientDirectory = Marshal.PtrToStringAnsi(clientDirectoryPtr).Trim();
+                        LegacyChannelApi.is1qgxJ9F(buildNumberPtr);
+                        LegacyChannelApi.is1qgxJ9F(clientDirectoryPtr);
+                        LegacyChannelApi.is1qgxJ9F(productIdPtr);
                         Logger.eO8YSpHYG4().DfOYt4XXgP(StringTable.YhgIME8KwW(4826) + buildNumber + StringTable.YhgIME8KwW(4868) + clientDirectory + StringTable.YhgIME8KwW(4910) + productId, LogLevel.Info, true);
                         // Releases the enumeration buffer through the session-type dispatcher.
                         // This calls IsRemoteSessionCached and may fill its cache as a side
