@@ -44,8 +44,10 @@ namespace DocumentArchive
 		public static void ExtractZip(string zipPath, string destinationFolder, bool extractOnly)
 		{
 			// Resets the list on every call, so files from an earlier archive are never joined
-			// into this one.
-			SetExtractedFiles(new List<string>());
+			// into this one. It is the attachment extractor's list too, so the attachments of a
+			// PDF entry follow the entries before it.
+			AttachmentExtractor.extractedFiles.Clear();
+			SetExtractedFiles(AttachmentExtractor.extractedFiles);
 			LogHub.GetInstance().Write(StringResources.StringResources.GetString(1918), LogLevel.LogLevel.Info, true);
 			ICSharpCode.SharpZipLib.Zip.ZipFile zipFile = null;
 			try
@@ -92,12 +94,12 @@ namespace DocumentArchive
 							}
 							AppEnvironment.SetFileExtension(Path.GetExtension(workingFile));
 							// Matching entries are expanded by the attachment extractor and their
-							// container file removed; only the extension of the last entry decides
-							// which list is joined below.
+							// container file removed, from the folder and from the list.
 							if (AppEnvironment.GetFileExtension() == StringResources.StringResources.GetString(908))
 							{
 								attachmentExtractor.Extract(workingFile);
 								File.Delete(workingFile);
+								GetExtractedFiles().Remove(workingFile);
 							}
 						}
 						else
@@ -113,9 +115,8 @@ namespace DocumentArchive
 				{
 					string outputPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringResources.StringResources.GetString(2166));
 					EncoderValue compression = EncoderValue.CompressionLZW;
-					// Joins the attachment extractor's list when the last entry matched, otherwise
-					// this class's own list; both are cleared afterwards so the next call starts
-					// empty.
+					// Both names hold the one list of images and attachments in archive order; it
+					// is cleared afterwards so the next call starts empty.
 					if (AppEnvironment.GetFileExtension() == StringResources.StringResources.GetString(908))
 					{
 						TiffManager.TiffManagerMac.JoinTiffImages(AttachmentExtractor.extractedFiles.ToArray(), outputPath, compression);

@@ -51,11 +51,13 @@ namespace TSScanMac
                 PdfDocument pdfDocument;
                 if (ScriptRunner.IsRunning())
                 {
+                    // The page number of each file in tempFiles, in the same order.
+                    int[] pageNumbers = new int[tempFiles.Length];
                     foreach (string tempFile in tempFiles)
                     {
                         LogHub.GetInstance().Write(StringResources.StringResources.GetString(2458), LogLevel.LogLevel.Info, true);
                         // When a script is running, the text after the separator carries the page
-                        // number, which places each file at that index in fileList.
+                        // number, which orders the files in fileList.
                         string[] nameParts = tempFile.Split(new string[] { StringResources.StringResources.GetString(288) }, StringSplitOptions.None);
                         baseName = Path.GetFileNameWithoutExtension(nameParts[0]);
                         if (nameParts.Length > 1)
@@ -64,23 +66,15 @@ namespace TSScanMac
                             findFileNumber = nameParts[1].Split(new char[] { '.' });
                             string numberText = findFileNumber[0].Replace(StringResources.StringResources.GetString(2572), "").Replace(StringResources.StringResources.GetString(2578), "");
                             int position = 0;
-                            // A failed parse leaves position at 0, so the file goes to the first
-                            // slot.
+                            // A failed parse leaves position at 0, so the file goes first.
                             int.TryParse(numberText, out position);
-                            // An out-of-range number is clamped to one below it. With 3 files and
-                            // number 5, index 4 is used and still throws, so clamping only helps
-                            // when the number equals the count.
-                            if (position >= fileList.Count)
-                            {
-                                fileList[position - 1] = tempFile;
-                            }
-                            else
-                            {
-                                fileList[position] = tempFile;
-                            }
+                            // Numbers order the pages whether they start at zero or one, or skip some.
+                            pageNumbers[Array.IndexOf(tempFiles, tempFile)] = position;
                             LogHub.GetInstance().Write(StringResources.StringResources.GetString(2584), LogLevel.LogLevel.Info, true);
                         }
                     }
+                    Array.Sort(pageNumbers, tempFiles);
+                    fileList = new List<string>(tempFiles);
                 }
                 else
                 {
@@ -88,8 +82,8 @@ namespace TSScanMac
                     baseName = Path.GetFileNameWithoutExtension(fileList[0]);
                     LogHub.GetInstance().Write(StringResources.StringResources.GetString(2698), LogLevel.LogLevel.Info, true);
                     NumericComparer comparer = new NumericComparer();
-                    // The sort only reorders tempFiles; fileList keeps its earlier order.
                     Array.Sort(tempFiles, comparer);
+                    fileList = new List<string>(tempFiles);
                     LogHub.GetInstance().Write(StringResources.StringResources.GetString(2754), LogLevel.LogLevel.Info, true);
                     string lastFile = fileList[fileList.Count - 1];
                     // Rotates the last file to the front. For [a, b, c] this gives [c, a, b].

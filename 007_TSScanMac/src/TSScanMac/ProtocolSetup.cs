@@ -145,10 +145,10 @@ namespace TSScanMac
             while (i < list.Count)
             {
                 XmlNode node = list[0].ChildNodes[0];
-                Console.WriteLine(node.InnerText);
-                return node.InnerText;
+                Console.WriteLine(node?.InnerText);
+                return node?.InnerText ?? "";
             }
-            // An empty result makes callers pick the clipboard.
+            // An empty result, as from an empty element, makes callers pick the clipboard.
             return "";
         }
 
