@@ -140,7 +140,7 @@ namespace TwainNativeBridge
 				IntPtr procAddress = GetProcAddress(num, "SaveSettings");
 				Delegate delegateForFunctionPointer = Marshal.GetDelegateForFunctionPointer(procAddress, typeof(SaveSettingsDelegate));
 				// The buffer is sized from the packed ScanOptions layout; StructureToPtr with
-				// false means no earlier contents are released first.
+				// false means no earlier contents are released first. It is freed after the call.
 				IntPtr intPtr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(ScanOptions)));
 				Marshal.StructureToPtr(settings, intPtr, false);
 				delegateForFunctionPointer.DynamicInvoke(new object[]
@@ -148,6 +148,7 @@ namespace TwainNativeBridge
 					prompt,
 					intPtr
 				});
+				Marshal.FreeCoTaskMem(intPtr);
 				FreeLibrary(num);
 			}
 		}
