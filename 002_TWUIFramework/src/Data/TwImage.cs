@@ -74,9 +74,10 @@ namespace TWUIFramework.Data
                         img.SelectActiveFrame(FrameDimension.Page, f);
                         ms = new MemoryStream();
                         // Re-encoding to PNG isolates the chosen frame, so the returned bitmap no
-                        // longer depends on the multi-page source.
+                        // longer depends on the multi-page source, which is disposed.
                         img.Save(ms, ImageFormat.Png);
                         bmp = (Bitmap)Bitmap.FromStream(ms);
+                        img.Dispose();
 
                         return bmp;
                     }
@@ -87,6 +88,7 @@ namespace TWUIFramework.Data
                     }
 
                 }
+                img.Dispose();
             }
 
             // Null when there are no bytes, the file is missing, or every page failed.
